@@ -5,11 +5,7 @@ public class ParallaxController : MonoBehaviour
 {
     public List<GameObject> backgrounds = new List<GameObject>();
     
-    /// <summary>
-    /// Lowercase name means Unity never calls this as a lifecycle message, so the list only holds
-    /// what is assigned in the inspector.
-    /// </summary>
-    void start()
+    void Start()
     {
         // loops through all background layers
         foreach (Transform t in transform)

@@ -41,22 +41,22 @@ public class playerMovement : MonoBehaviour
         {
             if (gravityDirection == Vector3.down)
             {
-                HandleInput(controls.left, controls.GetGpButtonStateHarmless(controls.GP_right), ref direction, Quaternion.Euler(0, 270, 90), Vector3.left);
+                HandleInput(controls.left, controls.GetGpButtonStateHarmless(controls.GP_left), ref direction, Quaternion.Euler(0, 270, 90), Vector3.left);
                 HandleInput(controls.right, controls.GetGpButtonStateHarmless(controls.GP_right), ref direction, Quaternion.Euler(0, 90, 90), Vector3.right);
             }
             else if (gravityDirection == Vector3.up)
             {
-                HandleInput(controls.left, controls.GetGpButtonStateHarmless(controls.GP_right), ref direction, Quaternion.Euler(0, 90, 270), Vector3.right);
+                HandleInput(controls.left, controls.GetGpButtonStateHarmless(controls.GP_left), ref direction, Quaternion.Euler(0, 90, 270), Vector3.right);
                 HandleInput(controls.right, controls.GetGpButtonStateHarmless(controls.GP_right), ref direction, Quaternion.Euler(0, 270, 270), Vector3.left);
             }
             else if (gravityDirection == Vector3.left)
             {
-                HandleInput(controls.left, controls.GetGpButtonStateHarmless(controls.GP_right), ref direction, Quaternion.Euler(270, 0, 0), Vector3.up);
+                HandleInput(controls.left, controls.GetGpButtonStateHarmless(controls.GP_left), ref direction, Quaternion.Euler(270, 0, 0), Vector3.up);
                 HandleInput(controls.right, controls.GetGpButtonStateHarmless(controls.GP_right), ref direction, Quaternion.Euler(90, 0, 0), Vector3.down);
             }
             else if (gravityDirection == Vector3.right)
             {
-                HandleInput(controls.left, controls.GetGpButtonStateHarmless(controls.GP_right), ref direction, Quaternion.Euler(90, 180, 0), Vector3.down);
+                HandleInput(controls.left, controls.GetGpButtonStateHarmless(controls.GP_left), ref direction, Quaternion.Euler(90, 180, 0), Vector3.down);
                 HandleInput(controls.right, controls.GetGpButtonStateHarmless(controls.GP_right), ref direction, Quaternion.Euler(280, 180, 0), Vector3.up);
             }
         }
@@ -64,13 +64,13 @@ public class playerMovement : MonoBehaviour
         {
             if (gravityDirection == Vector3.down)
             {
-                HandleInput(controls.left, controls.GetGpButtonStateHarmless(controls.GP_right), ref direction, Quaternion.Euler(0, 270, 90), Vector3.left);
+                HandleInput(controls.left, controls.GetGpButtonStateHarmless(controls.GP_left), ref direction, Quaternion.Euler(0, 270, 90), Vector3.left);
                 HandleInput(controls.right, controls.GetGpButtonStateHarmless(controls.GP_right), ref direction, Quaternion.Euler(0, 90, 90), Vector3.right);
             }
             else if (gravityDirection == Vector3.up)
             {
                 HandleInput(controls.right, controls.GetGpButtonStateHarmless(controls.GP_right), ref direction, Quaternion.Euler(0, 90, 270), Vector3.right);
-                HandleInput(controls.left, controls.GetGpButtonStateHarmless(controls.GP_right), ref direction, Quaternion.Euler(0, 270, 270), Vector3.left);
+                HandleInput(controls.left, controls.GetGpButtonStateHarmless(controls.GP_left), ref direction, Quaternion.Euler(0, 270, 270), Vector3.left);
             }
             else if (gravityDirection == Vector3.left)
             {
