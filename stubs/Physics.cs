@@ -185,18 +185,21 @@ namespace UnityEngine
                     }
                 }
 
+                // both objects hear of a pair that starts or stops touching
+                void Tell(string message, Collider other)
+                {
+                    var collision = new Collision { contacts = new[] { new ContactPoint { normal = Normal(own.bounds, other.bounds, out _) } } };
+                    Engine.SendAll(body.gameObject, message, collision);
+                    Engine.SendAll(other.gameObject, message, collision);
+                }
                 var touching = new HashSet<Collider>(solids.Where(c => Within(Overlap(own.bounds, c.bounds), -skin)));
                 foreach (Collider other in touching.Where(c => !body.touching.Contains(c)))
                 {
-                    var collision = new Collision { contacts = new[] { new ContactPoint { normal = Normal(own.bounds, other.bounds, out _) } } };
-                    Engine.SendAll(body.gameObject, "OnCollisionEnter", collision);
-                    Engine.SendAll(other.gameObject, "OnCollisionEnter", collision);
+                    Tell("OnCollisionEnter", other);
                 }
                 foreach (Collider other in body.touching.Where(c => !touching.Contains(c)))
                 {
-                    var collision = new Collision { contacts = new[] { new ContactPoint { normal = Normal(own.bounds, other.bounds, out _) } } };
-                    Engine.SendAll(body.gameObject, "OnCollisionExit", collision);
-                    Engine.SendAll(other.gameObject, "OnCollisionExit", collision);
+                    Tell("OnCollisionExit", other);
                 }
                 body.touching = touching;
 
