@@ -16,6 +16,11 @@ public static class Host
     public static void Run(IEnumerable<string> lines)
     {
         List<string> frames = lines.ToList();
+        // a gamepad named anywhere in the input is plugged in before the first frame, as before a game starts
+        if (frames.SelectMany(Tokens).Any(t => t.StartsWith("pad:")) && Gamepad.current == null)
+        {
+            InputSystem.devices.Add(new Gamepad("Gamepad"));
+        }
         foreach (string line in frames.Count == 0 ? new List<string> { "" } : frames)
         {
             Frame(line);
@@ -25,14 +30,10 @@ public static class Host
     // a line lists what is held, split by commas: KeyCode names and "pad:" with a button's name
     public static void Frame(string line)
     {
-        Match repeat = Regex.Match(line, @"^\s*(\d+)\s*\*");
-        string[] tokens = line.Substring(repeat.Length).Split(',').Select(t => t.Trim()).Where(t => t != "").ToArray();
+        Match repeat = Repeat.Match(line);
+        string[] tokens = Tokens(line).ToArray();
         List<string> buttons = tokens.Where(t => t.StartsWith("pad:")).Select(t => t.Substring(4).Trim()).ToList();
         List<KeyCode> keys = tokens.Where(t => !t.StartsWith("pad:")).Select(t => Enum.Parse<KeyCode>(t, true)).ToList();
-        if (buttons.Count > 0 && Gamepad.current == null)
-        {
-            InputSystem.devices.Add(new Gamepad("Gamepad"));
-        }
         for (int i = 0; i < (repeat.Success ? int.Parse(repeat.Groups[1].Value) : 1); i++)
         {
             Input.held.Clear();
@@ -41,6 +42,12 @@ public static class Host
             Engine.RunFrame();
         }
     }
+
+    static readonly Regex Repeat = new Regex(@"^\s*(\d+)\s*\*");
+
+    // what a line holds, after its "N*"
+    static IEnumerable<string> Tokens(string line) =>
+        line.Substring(Repeat.Match(line).Length).Split(',').Select(t => t.Trim()).Where(t => t != "");
 
     // every active object as an indented tree
     public static string Screen()

@@ -105,23 +105,32 @@ public class EditorTests : SceneTest
         Assert.True((Find("Camera").position - new Vector3(1f, 5f, -10f)).magnitude < 0.1f);
     }
 
+    // notes the frame of each move of the selection
+    class Moves : MonoBehaviour
+    {
+        public readonly List<int> frames = new List<int>();
+        int frame;
+
+        void LateUpdate()
+        {
+            if (Controller.selected_x > frames.Count)
+            {
+                frames.Add(frame);
+            }
+            frame++;
+        }
+    }
+
     [Fact]
     public void Held_pad_button_moves_once_then_repeats_ever_faster_after_a_second()
     {
         Level(string.Join("|", Enumerable.Repeat("[0,0]", 20)));
         Scenes.Editor();
-        Run("pad:B", "");
-        var moves = new List<int>();
-        for (int frame = 0; frame < 200; frame++)
-        {
-            Run("pad:Left Stick Right");
-            if (Controller.selected_x > moves.Count)
-            {
-                moves.Add(frame);
-            }
-        }
-        Assert.Equal(0, moves[0]);
-        Assert.True(moves[1] >= 60, "no repeat within the first second");
+        List<int> moves = new GameObject().AddComponent<Moves>().frames;
+        // the host plugs the pad in before the first frame, though the stick is first held after idle frames
+        Run("5*", "200*pad:Left Stick Right");
+        Assert.Equal(5, moves[0]);
+        Assert.True(moves[1] >= 65, "no repeat within the first second");
         // 0.5 s, 0.25 s, 0.125 s, 0.0625 s, then 0.05 s at 60 frames a second
         Assert.Equal(new[] { 30, 15, 8, 4, 3, 3 }, moves.Skip(1).Zip(moves.Skip(2), (a, b) => b - a).Take(6).ToArray());
     }
