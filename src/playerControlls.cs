@@ -138,8 +138,8 @@ public class playerControlls : MonoBehaviour
 
     private void Update()
     {
-        // With no gamepad connected the states keep whatever they were last set to, so a button
-        // held while the pad disappears stays pressed.
+        // A pad that disappears releases the buttons it held; with no gamepad the states keep
+        // whatever they were last set to.
         if (Gamepad.current != null)
         {
             current_pressed_buttons = Gamepad.current.allControls
@@ -172,6 +172,14 @@ public class playerControlls : MonoBehaviour
             }
 
             old_pressed_buttons = current_pressed_buttons.ToList();
+        }
+        else
+        {
+            foreach (var btn in old_pressed_buttons)
+            {
+                change_button_state(btn.displayName, false);
+            }
+            old_pressed_buttons.Clear();
         }
     }
 
@@ -586,18 +594,20 @@ public class playerControlls : MonoBehaviour
 
         float delay = 1f;
 
+        // With no gamepad connected the button counts as released.
+        Func<bool> held = () => Gamepad.current != null && Gamepad.current.allControls
+            .OfType<ButtonControl>()
+            .Any(control => control.displayName == buttonState.displayName && control.isPressed);
+
         while (true)
         {
-            // The pressed state is sampled before the wait, so the decision after the wait
-            // reflects the button at the start of that interval. Gamepad.current must be non-null
-            // here.
-            bool stillPressed = Gamepad.current.allControls
-                .OfType<ButtonControl>()
-                .Any(control => control.displayName == buttonState.displayName && control.isPressed);
+            // The button must be held both at the start and at the end of the interval, so a
+            // release during the wait gives no press.
+            bool stillPressed = held();
 
             yield return new WaitForSeconds(delay);
 
-            if (!stillPressed)
+            if (!stillPressed || !held())
             {
                 // Clears the flag and frees the name, so the next GetGpButtonState starts a fresh
                 // loop at 1 s.

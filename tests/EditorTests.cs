@@ -134,4 +134,18 @@ public class EditorTests : SceneTest
         // 0.5 s, 0.25 s, 0.125 s, 0.0625 s, then 0.05 s at 60 frames a second
         Assert.Equal(new[] { 30, 15, 8, 4, 3, 3 }, moves.Skip(1).Zip(moves.Skip(2), (a, b) => b - a).Take(6).ToArray());
     }
+
+    [Fact]
+    public void Pad_plugged_in_late_repeats_and_a_release_during_the_wait_gives_no_press()
+    {
+        Level(string.Join("|", Enumerable.Repeat("[0,0]", 20)));
+        Scenes.Editor();
+        // the scripts poll the pad's bindings while none is connected
+        Run("70*");
+        // one press, held 70 frames: released before the first repeat
+        Run("5*", "70*pad:Left Stick Right", "100*");
+        Assert.Equal(1, Controller.selected_x);
+        Run("200*pad:Left Stick Right");
+        Assert.True(Controller.selected_x > 4, "the held stick repeats");
+    }
 }
