@@ -22,8 +22,8 @@ public class details : MonoBehaviour
     // change gameobject
     private void Update()
     {
-        // Runs every frame while set stays true, so the alt branch destroys and re-creates its
-        // child each frame.
+        // Textures are applied every frame while set stays true; the alt branch swaps its child
+        // once and clears set.
         if (set == true)
         {
             if (textures.Length != 0)
@@ -43,7 +43,8 @@ public class details : MonoBehaviour
                 
                 // spawn new one
                 GameObject temp = Instantiate(alt[effect], current_spawn_location, rotation);
-                temp.transform.SetParent(transform.parent.transform);
+                temp.transform.SetParent(transform);
+                set = false;
             }
         }
     }

@@ -97,8 +97,8 @@ public class editor_controller : MonoBehaviour
     void Select()
     {
         // checks if block exists
-        if (selected_x >= 0 && selected_x < level.transform.GetChild(selected_y).childCount &&
-            selected_y >= 0 && selected_y < level.transform.childCount)
+        if (selected_y >= 0 && selected_y < level.transform.childCount &&
+            selected_x >= 0 && selected_x < level.transform.GetChild(selected_y).childCount)
         {
             // gets selected block
             selected_block = level.transform.GetChild(selected_y).GetChild(selected_x).gameObject;
@@ -161,9 +161,7 @@ public class editor_controller : MonoBehaviour
             }
         }
         
-        // && binds tighter than ||, so the is_down check only applies to the gamepad input, not
-        // the key.
-        if (Input.GetKeyDown(controls.right) || controls.GetGpButtonState(controls.GP_right) && is_down(selected_block))
+        if ((Input.GetKeyDown(controls.right) || controls.GetGpButtonState(controls.GP_right)) && is_down(selected_block))
         {
             if (level.transform.GetChild(selected_y).childCount - 1 > selected_x)
             {

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Pulls this body toward gravitySource every frame.
+/// Pulls this body toward gravitySource every physics step.
 /// </summary>
 public class playerGravity : MonoBehaviour
 {
@@ -15,7 +15,7 @@ public class playerGravity : MonoBehaviour
         rb = GetComponent<Rigidbody>();
     }
 
-    void Update()
+    void FixedUpdate()
     {
         ApplyCustomGravity();
     }

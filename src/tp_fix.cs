@@ -59,8 +59,7 @@ public class tp_fix : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the positive side is checked on each axis, so back, left and down facings test the same
-    /// sign as their opposites.
+    /// Fully through means the whole collider lies past the wall's pivot on the side it faces.
     /// </summary>
     private bool IsObjectFullyThrough(Collider other)
     {
@@ -69,17 +68,17 @@ public class tp_fix : MonoBehaviour
         // check each face of the wall to determine if the object is fully through
         if (wallDirection == Vector3.forward || wallDirection == Vector3.back)
         {
-            // True once the whole collider has passed the wall's pivot along z, e.g. pivot z = 2
-            // and bounds min z = 2.1.
-            return bounds.min.z > transform.position.z;
+            // True once the whole collider has passed the wall's pivot along z, e.g. facing forward,
+            // pivot z = 2 and bounds min z = 2.1.
+            return wallDirection.z > 0 ? bounds.min.z > transform.position.z : bounds.max.z < transform.position.z;
         }
         else if (wallDirection == Vector3.left || wallDirection == Vector3.right)
         {
-            return bounds.min.x > transform.position.x;
+            return wallDirection.x > 0 ? bounds.min.x > transform.position.x : bounds.max.x < transform.position.x;
         }
         else if (wallDirection == Vector3.up || wallDirection == Vector3.down)
         {
-            return bounds.min.y > transform.position.y;
+            return wallDirection.y > 0 ? bounds.min.y > transform.position.y : bounds.max.y < transform.position.y;
         }
 
         return false;

@@ -168,6 +168,34 @@ public class PlayTests : SceneTest
     }
 
     [Fact]
+    public void Wall_facing_left_teleports_only_once_the_body_is_wholly_past_it()
+    {
+        // the player over the twelfth block, right of the wall
+        Level(string.Concat(Enumerable.Repeat("[1]|", 12)) + "{1}");
+        Scenes.Play();
+        Find("teleport wall").rotation = Quaternion.Euler(0f, 270f, 0f);
+        Run("10*", "22*A");
+        Assert.InRange(Body.position.x, 8f, 9f);
+        Run("6*A");
+        Assert.InRange(Body.position.x, 1f, 2.5f);
+    }
+
+    [Fact]
+    public void Block_without_textures_swaps_in_its_alt_model_once()
+    {
+        Scenes.Play();
+        GameObject[] prefabs = Find("blocks").GetComponent<blocks>().block_holder;
+        details grass = prefabs[1].GetComponent<details>();
+        grass.textures = new Texture[0];
+        grass.alt = new[] { prefabs[0] };
+        Level("[1]|[1]");
+        Run("5*");
+        Transform row = Find("level/1");
+        Assert.Equal(2, row.childCount);
+        Assert.Equal(new[] { "stone(Clone)" }, Names(row.GetChild(0)));
+    }
+
+    [Fact]
     public void Test_cube_lands_on_its_floor_moves_and_jumps()
     {
         Scenes.Play();
