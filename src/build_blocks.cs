@@ -15,29 +15,26 @@ public class build_blocks : MonoBehaviour
     {
         // Default level used when no "level" pref is saved: a player spawn marker, a row break,
         // then three cells.
-        string b = @"
+        string default_level = @"
                 {1}|{0}|[1,1]|[1,1]|[1,1]
-            ".Replace("[2]", $"[{3}]");
-        build_world(PlayerPrefs.GetString("level", b));
+            ".Replace("[2]", "[3]");
+        build_world(PlayerPrefs.GetString("level", default_level));
     }
     
     public void build_world(string blueprints)
     {
         // All whitespace, tabs and line breaks are stripped, so a blueprint may be laid out over
         // many lines.
-        string oldBlueprints = blueprints.Replace("\n", "").Replace(" ", "").Replace("\t", "");
-        blueprints = oldBlueprints.Replace(""+'\r', "");
+        blueprints = blueprints.Replace("\n", "").Replace(" ", "").Replace("\t", "").Replace("\r", "");
         // Tokens are separated by '|'; an empty token, such as from a trailing '|', throws on
         // row[0] below.
         string[] rows = blueprints.Split('|');
         
-        // side variable
-        Quaternion s = default(Quaternion);
-        s.Set(0f, 0f, 0f, 1f);
+        // rotation variable
+        Quaternion rotation = Quaternion.identity;
         
         // position variable
-        Vector3 spawn_pos = default(Vector3);
-        spawn_pos.Set(0f, 0f, 0f);
+        Vector3 spawn_pos = Vector3.zero;
         
         // parent object
         GameObject level = new GameObject();
@@ -54,7 +51,7 @@ public class build_blocks : MonoBehaviour
         foreach (string row in rows)
         {
             // checks if row that starts with '[' (list)
-            if (row[0] == char.Parse("["))
+            if (row[0] == '[')
             {
                 // get icons in list
                 int[] icons = row.Substring(1, row.Length -2).Split(',').Select(s => int.Parse(s)).ToArray();
@@ -64,7 +61,7 @@ public class build_blocks : MonoBehaviour
                 
                 // spawn block
                 GameObject new_block = block_holder.GetComponent<blocks>().spawn_block(icons[0], 
-                        spawn_pos, s, temp);
+                        spawn_pos, rotation, temp);
                 
                 // if icon has an effect then set
                 if (icons.Length == 2)
@@ -81,7 +78,7 @@ public class build_blocks : MonoBehaviour
             }
             
             // checks if row that starts with '{' (row)
-            else if (row[0] == char.Parse("{"))
+            else if (row[0] == '{')
             {
                 // get icons in list
                 int[] icons = row.Substring(1, row.Length - 1).Remove(row.Length - 2).Split(',').Select(s => int.Parse(s)).ToArray();
@@ -102,16 +99,15 @@ public class build_blocks : MonoBehaviour
                     case 1:
                         
                         // set spawn position
-                        Vector3 pos = default(Vector3);
                         // Player spawns one unit above the last placed cell, which is at x = 0 if
                         // used at the start of a row.
-                        pos.Set(spawn_pos.x, spawn_pos.y + 1, spawn_pos.z);
+                        Vector3 pos = new Vector3(spawn_pos.x, spawn_pos.y + 1, spawn_pos.z);
                         
                         // spawn
-                        GameObject palyer_ = Instantiate(player, pos, s);
+                        GameObject new_player = Instantiate(player, pos, rotation);
                         // Assumes the player prefab has at least two children and that the second
                         // carries a details component.
-                        palyer_.name = player.transform.GetChild(1).GetComponent<details>().name;
+                        new_player.name = player.transform.GetChild(1).GetComponent<details>().name;
                         break;
                     
                     // default ignore unused ids

@@ -13,16 +13,13 @@ public class build_level_editor : MonoBehaviour
     {
         // Default is a single cell with block 0 and effect 0, so a new editor session starts with
         // one block.
-        string oldBlueprints = PlayerPrefs.GetString("level", "[0,0]").Replace("\n", "").Replace(" ", "").Replace("\t", "");
-        string[] rows = oldBlueprints.Replace(""+'\r', "").Split('|');
+        string[] rows = PlayerPrefs.GetString("level", "[0,0]").Replace("\n", "").Replace(" ", "").Replace("\t", "").Replace("\r", "").Split('|');
         
-        // side variable
-        Quaternion s = default(Quaternion);
-        s.Set(0f, 0f, 0f, 1f);
+        // rotation variable
+        Quaternion rotation = Quaternion.identity;
         
         // position variable
-        Vector3 spawn_pos = default(Vector3);
-        spawn_pos.Set(0f, 0f, 0f);
+        Vector3 spawn_pos = Vector3.zero;
         
         // parent object
         GameObject level = new GameObject();
@@ -37,7 +34,7 @@ public class build_level_editor : MonoBehaviour
         foreach (string row in rows)
         {
             // checks if row that starts with '[' (list)
-            if (row[0] == char.Parse("["))
+            if (row[0] == '[')
             {
                 // get icons in list
                 int[] icons = row.Substring(1, row.Length - 2).Split(',').Select(s => int.Parse(s)).ToArray();
@@ -46,7 +43,7 @@ public class build_level_editor : MonoBehaviour
                 spawn_pos.Set(spawn_pos.x + 1, spawn_pos.y, spawn_pos.z);
                 
                 // spawn block
-                current_block = spawn_editor_block(edit_block, spawn_pos, s, temp);
+                current_block = spawn_editor_block(edit_block, spawn_pos, rotation, temp);
                 
                 // seths object "effect" icon
                 current_block.GetComponent<edit_block_deets>().block = icons[0];
@@ -54,7 +51,7 @@ public class build_level_editor : MonoBehaviour
             }
             
             // checks if row that starts with '{' (row)
-            else if (row[0] == char.Parse("{"))
+            else if (row[0] == '{')
             {
                 // get icons in list
                 int[] icons = row.Substring(1, row.Length - 1).Remove(row.Length - 2).Split(',').Select(s => int.Parse(s)).ToArray();
