@@ -9,9 +9,9 @@ public class details : MonoBehaviour
     public bool set;
     
     // rotation
-    public Quaternion rotation = new Quaternion(0f, 0f, 0f, 1f);
+    public Quaternion rotation = Quaternion.identity;
     // next spawn location
-    public Vector3 current_spawn_location = new Vector3(0f, 0f, 0f);
+    public Vector3 current_spawn_location = Vector3.zero;
     
     // block effect descriptions
     public string[] descriptions;

@@ -129,10 +129,10 @@ public class editor_controller : MonoBehaviour
         {
             // Looks up the outline by name here, but Select colours child 0, so both must be the
             // same object.
-            Transform h = selected_block.transform.Find("outline");
-            if (h != null)
+            Transform outline = selected_block.transform.Find("outline");
+            if (outline != null)
             {
-                h.GetComponent<SpriteRenderer>().color = Color.white;
+                outline.GetComponent<SpriteRenderer>().color = Color.white;
             }
             PlayerPrefs.SetString("selected", "");
         }
@@ -200,12 +200,11 @@ public class editor_controller : MonoBehaviour
             Transform last = level.transform.GetChild(selected_y).GetChild(level.transform.GetChild(selected_y).childCount -1);
             
             //prep new object
-            Vector3 for_craft = new Vector3(last.position.x + 1, last.position.y, last.position.z);
-            Quaternion rotation = default(Quaternion);
-            rotation.Set(0f, 0f, 0f, 1f);
+            Vector3 spawn_pos = new Vector3(last.position.x + 1, last.position.y, last.position.z);
+            Quaternion rotation = Quaternion.identity;
             
             // spawn object
-            GameObject temp = Instantiate(edit_block, for_craft, rotation);
+            GameObject temp = Instantiate(edit_block, spawn_pos, rotation);
             temp.transform.SetParent(level.transform.GetChild(selected_y));
         }
         
@@ -249,7 +248,7 @@ public class editor_controller : MonoBehaviour
             while (level.transform.GetChild(selected_y + 1).childCount - 1 < selected_x)
             {
                 // default position
-                Vector3 for_craft = new Vector3(1, - (selected_y + 1), 0);
+                Vector3 spawn_pos = new Vector3(1, - (selected_y + 1), 0);
                 // if row exists
                 if (level.transform.GetChild(selected_y + 1).childCount > 0)
                 {
@@ -257,14 +256,13 @@ public class editor_controller : MonoBehaviour
                     Transform last = level.transform.GetChild(selected_y + 1).GetChild(level.transform.GetChild(selected_y + 1).childCount -1);
     
                     //prep new object
-                    for_craft.Set(last.position.x + 1, last.position.y, last.position.z);
+                    spawn_pos.Set(last.position.x + 1, last.position.y, last.position.z);
                 }
                 
-                Quaternion rotation = default(Quaternion);
-                rotation.Set(0f, 0f, 0f, 1f);
+                Quaternion rotation = Quaternion.identity;
                 
                 // spawn object
-                GameObject temp = Instantiate(edit_block, for_craft, rotation);
+                GameObject temp = Instantiate(edit_block, spawn_pos, rotation);
                 temp.transform.SetParent(level.transform.GetChild(selected_y + 1));
             }
         }

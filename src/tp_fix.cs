@@ -3,7 +3,7 @@ using UnityEngine;
 public class tp_fix : MonoBehaviour
 {
     // current teleport destination
-    public Vector3 teleportDestination = new Vector3(0f, 0f, 0f);
+    public Vector3 teleportDestination = Vector3.zero;
 
     // gets wall facing direction
     private Vector3 wallDirection;
