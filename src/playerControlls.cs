@@ -195,7 +195,7 @@ public class playerControlls : MonoBehaviour
 
         if (!activeCoroutines.Contains(buttonState.displayName))
         {
-            StartCoroutine(IFuckingHateMyLifeGP(buttonState));
+            StartCoroutine(RepeatWhileHeld(buttonState));
         }
 
         return result;
@@ -583,7 +583,7 @@ public class playerControlls : MonoBehaviour
     /// Auto-repeat for a held button. The first repeat comes after 1 s, then each interval halves
     /// down to a 0.05 s floor: 1, 0.5, 0.25, 0.125, 0.0625, 0.05, 0.05 and so on.
     /// </summary>
-    private IEnumerator IFuckingHateMyLifeGP(ButtonState buttonState)
+    private IEnumerator RepeatWhileHeld(ButtonState buttonState)
     {
         // Guards against a second loop for the same display name when the coroutine is started
         // from elsewhere.
