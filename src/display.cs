@@ -20,25 +20,25 @@ public class display : MonoBehaviour
     
     void Update()
     {
-        string s = "";
-        string l = "current gamepads: ";
+        string text = "";
+        string devices = "current gamepads: ";
         // Lists every input device, not only gamepads, with no separator between the names.
         foreach (var device in InputSystem.devices) 
         {
-            l += device.displayName;
+            devices += device.displayName;
         }
         
-        s += l + '\n';
+        text += devices + '\n';
         
         // The overlay just reads these prefs; other scripts write them every frame or at startup.
         foreach (string key in prefs)
         {
-            s += key + ": " + PlayerPrefs.GetString(key) + '\n';
+            text += key + ": " + PlayerPrefs.GetString(key) + '\n';
         }
         
         // The last line has no trailing newline, unlike the lines above it.
-        s += "data_path: " + Application.persistentDataPath;
+        text += "data_path: " + Application.persistentDataPath;
         
-        debug_text.text = s;
+        debug_text.text = text;
     }
 }
