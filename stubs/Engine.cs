@@ -256,6 +256,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Events
 {
-    // TestMovement.cs names this namespace in a using; nothing in it is called
+    // testMovement.cs names this namespace in a using; nothing in it is called
     public class UnityEvent { }
 }
